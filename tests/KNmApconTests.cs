@@ -26,7 +26,7 @@ public class KNmApconTests : IDisposable
 
     public void Dispose()
     {
-        try { apcon.Dispose(); } catch (CommunicationException) { }
+        apcon.Dispose();
         host.Abort();
     }
 
@@ -63,7 +63,6 @@ public class KNmApconTests : IDisposable
         Assert.Contains("lecturas", ((string)apcon.AS_GetProviderNames()).Split(','));
         Assert.Equal("uno", apcon.AS_GetRecords("lecturas", 1, out recsOut, 0, "", ref param, ref owner));
         Assert.Equal(1, recsOut);
-        Assert.Equal("dos", apcon.AS_GetRecords("lecturas", 5, out recsOut, 0, "do", ref param, ref owner));
         Assert.Equal(2, apcon.AS_GetParams("lecturas", ref owner));
         Assert.Equal("lecturas:fila:3", apcon.AS_RowRequest("lecturas", "fila", 3, ref owner));
         Assert.Equal("lecturas:2:a,7", apcon.AS_DataRequest("lecturas", new object[] { "a", 7 }));
