@@ -598,8 +598,9 @@ namespace KNmApconBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call replaces the channel without closing the previous one. The values are
-            // saved so that InicializaServer can rebuild the same channel later.
+            // Each call aborts the previous channel, which may be broken, and replaces it. The
+            // values are saved so that InicializaServer can rebuild the same channel later.
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerWcf>(valueA, valueB).Channel;
 
         }

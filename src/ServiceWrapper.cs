@@ -14,6 +14,8 @@ namespace KactusDiscovery
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress("net.tcp://" + host + ":" + port + "/"));
             Channel = factory.CreateChannel();
+            // The factory is released with its channel.
+            ((ICommunicationObject)Channel).Closed += delegate { factory.Abort(); };
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KNmApconBD;
@@ -127,6 +128,7 @@ public class KNmApconTests : IDisposable
     public void ReconnectsAndLogsInAgain()
     {
         string firstSession = (string)Login("luis")[1];
+        var oldChannel = (ICommunicationObject)typeof(KNmApcon).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(apcon);
         host.Close();
         host = AppServer.Program.Open(port);
 
@@ -137,6 +139,7 @@ public class KNmApconTests : IDisposable
         Assert.Equal("luis", answer[0]);
         Assert.NotEqual(firstSession, answer[1]);
         Assert.Equal("select", answer[3]);
+        Assert.Equal(CommunicationState.Closed, oldChannel.State);
     }
 
     [Fact]
