@@ -147,20 +147,20 @@ namespace KNmApconBD
         }
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] arOwnerData;
+            object[] arData;
             // Any non-DBNull value must be an object[]. Otherwise the cast throws
             // InvalidCastException outside the try block, and that exception reaches the caller
             // without being wrapped in a COMException. DBNull becomes { "" }.
             if (!(Data is DBNull))
-                arOwnerData = (object[])Data;
+                arData = (object[])Data;
             else
             {
-                arOwnerData = new object[1];
-                arOwnerData[0] = "";
+                arData = new object[1];
+                arData[0] = "";
             }
             try
             {
-                return com.AS_DataRequest(ProviderName, arOwnerData);
+                return com.AS_DataRequest(ProviderName, arData);
             }
             catch (FaultException fe)
             {
@@ -169,7 +169,7 @@ namespace KNmApconBD
             catch(CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, arOwnerData);
+                return com.AS_DataRequest(ProviderName, arData);
              }
             catch (TimeoutException te)
             {
@@ -335,22 +335,22 @@ namespace KNmApconBD
             }
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] arOwnerData;
+            object[] arData;
             // This has the same DBNull and array rule as AS_DataRequest, and a wrong type also
             // throws before the try block. Generic does not reconnect: any communication failure
             // or timeout becomes the inactivity message.
             if (!(pDataIN is DBNull))
-                arOwnerData = (object[])pDataIN;
+                arData = (object[])pDataIN;
             else
             {
-                arOwnerData = new object[1];
-                arOwnerData[0] = "";
+                arData = new object[1];
+                arData[0] = "";
             }
 
             try
             {
                 object[] arData_out;
-                int r = com.Generic(arOwnerData, out arData_out);
+                int r = com.Generic(arData, out arData_out);
                 pDataOUT = arData_out;
                 return r;
             }
