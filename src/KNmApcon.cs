@@ -96,9 +96,7 @@ namespace KNmApconBD
             // The operation contract takes object[] for Params.
             if (Params is DBNull) Params = "";
             object[] par;
-            // After the replacement above, Params can no longer be DBNull, so only the array test
-            // decides which branch runs.
-            if ((Params is object[]) && !(Params is DBNull))
+            if (Params is object[])
                 par = (object[])Params;
             else
             {
