@@ -135,8 +135,6 @@ namespace KNmApconBD
             }
             catch (Exception ex)
             {
-                // The service call with the AS_GetRecords parameters is made here, and any
-                // exception it raises is handled below.
                 throw new COMException(ex.GetType().FullName + ex.Message);
             }
 
