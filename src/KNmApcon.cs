@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using KNmApconBD.ServiceReference;
-using KNmApconBD;
 using KactusDiscovery;
 using System.ServiceModel;
 
