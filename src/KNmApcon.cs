@@ -466,8 +466,7 @@ namespace KNmApconBD
             try
             {
                 object[] arData = (object[])pDataIN;
-                int r = com.GenerarRMT(arData);
-                return r;
+                return com.GenerarRMT(arData);
             }
             catch (FaultException fe)
             {
